@@ -2,50 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// 房间A的预设参数
-/// </summary>
-public class RoomAarg:RoomArg {
-    public bool[] boxState;
-    public int pcState;
-    public int batteryInPC;
-    public float unLockPc1State;
-    public float unLockPc2State;
-    public int purifierState;
-    public int unclearMatInPurifier;
-
-}
-/// <summary>
-/// 房间B的预设参数
-/// </summary>
-public class RoomBarg:RoomArg { 
-    public bool batteryIsExit;
-    public int tmpint = 8;
-}
-public class RoomCarg : RoomArg {
-    public bool s4_lbisLoop;
-    public bool s4_lbtimerPause;
-    public float s4_lbtimer;
-    public int s6_boxInShip;
-}
-/// <summary>
-/// 房间D的预设参数
-/// </summary>
-public class RoomDarg : RoomArg { 
-    public bool unclearMatIsExit;
-    public bool s4_lbisLoop;
-    public bool s4_lbtimerPause;
-    public float s4_lbtimer;
-}
-/// <summary>
-/// 房间E的预设参数
-/// </summary>
-public class RoomEarg : RoomArg {
-    public bool isEnergyBoxExist;
-    public float s6_Ctimer;
-    public int chargerState;
-}
-
 public class Room : MonoBehaviour
 {
     public int roomId = -1;

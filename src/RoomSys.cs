@@ -239,6 +239,8 @@ public class RoomAarg : RoomArg
 {
     public int pcState;
     public int batteryInPC;
+    public float unLockPc1State;
+    public float unLockPc2State;
     public int purifierState;
     public int unclearMatInPurifier;
     /// <summary>
@@ -251,7 +253,7 @@ public class RoomAarg : RoomArg
 public class RoomBarg : RoomArg
 {
     public bool batteryIsExit = true;
-    public int tmpint;
+    public int tmpint = 8;
 }
 
 public class RoomCarg : RoomArg
