@@ -86,8 +86,15 @@ namespace Host
 
         static IEnumerable<Button> VisibleButtons()
         {
-            return EngineLoop.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
-                .Where(b => b != null && b.isActiveAndEnabled && b.interactable);
+            var overlay = GameScene.Overlays.FirstOrDefault(g => g != null && g.activeInHierarchy);
+            return EngineLoop.Objects.Where(g => g.activeInHierarchy && (overlay == null || Under(g, overlay) || g.transform.GetComponentInParent<DebugWnd>() != null))
+                .Select(g => g.GetComponent<Button>()).Where(b => b != null && b.isActiveAndEnabled && b.interactable);
+        }
+
+        static bool Under(GameObject g, GameObject root)
+        {
+            for (var t = g.transform; t != null; t = t.parent) if (t.gameObject == root) return true;
+            return false;
         }
 
         static string LabelOf(Button b)

@@ -11,8 +11,7 @@ namespace Host
     /// <summary>Scene values: plain numbers chosen so every job can be played through.</summary>
     static class SceneValues
     {
-        public const float RoomLoopGap = 20;       // every room; room A starts at 16 (RoomA.Awake)
-        public const float RoomELoopGap = 40;
+        public static readonly float[] RoomLoopGap = { 30, 20, 20, 20, 40 }; // rooms A-E; A starts at 16 (RoomA.Awake)
         public const float PlayerSpeed = 4;
         public const float TalkSpeed = 0.03f;
         public const float LoopBreakerGap = 6;     // the two loop breakers of rooms C and D
@@ -32,6 +31,9 @@ namespace Host
         /// <summary>Buttons the pointer highlights when it passes over them (EventTrigger in the scene).</summary>
         public static readonly Dictionary<GameObject, Action> Hover = new Dictionary<GameObject, Action>();
 
+        /// <summary>Full-screen panels, topmost first: while one shows, taps reach only its buttons.</summary>
+        public static readonly List<GameObject> Overlays = new List<GameObject>();
+
         public static string DialogueFile
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Data", "dig.txt"); }
@@ -40,6 +42,7 @@ namespace Host
         public static void Build()
         {
             Hover.Clear();
+            Overlays.Clear();
             var prefabs = Make("Prefabs", null, false);
 
             // Camera
@@ -93,16 +96,17 @@ namespace Host
             digPanel.name = "DigPanel";
             dig.digPanel = digPanel.gameObject;
             dig.txt_dig = digPanel.transform.GetChild(0).GetComponent<Text>();
+            Overlays.AddRange(new[] { ui.WarnPanel, ui.EnumPanel, dig.digPanel });
 
             // UI prefabs
             var uiRoot1 = Make("UIRoot1", game);
             var uiRoot2 = Make("UIRoot2", game);
             var peRoot = Make("PEBtnRoot", game);
             var interactPrefab = Make("InteractCanvas", prefabs.transform);
-            Button("InteractBtn", interactPrefab.transform, "交互");
+            Button("InteractBtn", interactPrefab.transform, "检查");
             Make("ProgressBar", interactPrefab.transform).AddComponent<Image>().fillAmount = 0;
             var pePrefab = Make("PECanvas", prefabs.transform);
-            Button("PEBtn", pePrefab.transform, "交互", null, false);
+            Button("PEBtn", pePrefab.transform, "检查", null, false);
             var doorBtnPrefab = Button("DoorBtn", prefabs.transform, "开启", null, false).gameObject;
             var namePrefab = Make("NameText", prefabs.transform);
             namePrefab.AddComponent<Text>();
@@ -131,7 +135,7 @@ namespace Host
             {
                 var room = roomSys.rooms[i];
                 room.roomId = i;
-                room.loopGap = i == 4 ? SceneValues.RoomELoopGap : SceneValues.RoomLoopGap;
+                room.loopGap = SceneValues.RoomLoopGap[i];
                 room.uiTimer = Make("Timer" + "ABCDE"[i], timers.transform).AddComponent<Image>();
                 room.uiTimer.fillAmount = 0;
                 room.ef_effectArea = Particles("EffectArea" + "ABCDE"[i], prefabs.transform).gameObject;

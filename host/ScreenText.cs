@@ -31,7 +31,7 @@ namespace Host
             var player = Player.instance;
             var tip = EngineLoop.Objects.FirstOrDefault(g => g.name == "TipText(Clone)");
             if (tip != null && tip.GetComponent<CanvasGroup>().alpha > 0) o.WriteLine("tip: " + tip.GetComponent<Text>().text);
-            var labels = EngineLoop.Objects.Where(g => g.name == "NameText(Clone)" && g.GetComponent<CanvasGroup>().alpha > 0)
+            var labels = EngineLoop.Objects.Where(g => g.name == "NameText(Clone)" && g.activeInHierarchy && g.GetComponent<CanvasGroup>().alpha > 0)
                 .Select(g => $"{g.GetComponent<Text>().text} {g.GetComponent<CanvasGroup>().alpha:0.0}");
             if (labels.Any()) o.WriteLine("names: " + string.Join(", ", labels));
             var buttons = EngineLoop.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null)
@@ -45,8 +45,17 @@ namespace Host
             var doors = RoomSys.instance.doors.Select(d =>
                 d.name + " " + (d.doorState == 2 ? "moving" : d.isOpen ? "open" : "closed") + (d.lightmesh.material == d.lightCanOpen ? " (lit)" : " (locked)"));
             o.WriteLine("doors: " + string.Join(", ", doors));
+            var lit = EngineLoop.Objects.Where(g => g.name == "Light" && g.GetComponent<MeshRenderer>().material.name == "LightUp")
+                .Select(g => g.transform.parent.name);
+            o.WriteLine("lit: " + string.Join(", ", lit));
             var held = player.itemRoot.childCount > 0 ? player.itemRoot.GetChild(0).gameObject.name.Replace("(Clone)", "") : "nothing";
             o.WriteLine($"player: at {player.transform.position} {player.curState}, holding {held}");
+            var pc = RoomSys.instance.rooms[0].GetComponent<RoomA>().mainPC;
+            if (pc.screenCanvas.activeInHierarchy) o.WriteLine("pc screen: " + pc.screenImg.sprite?.name);
+            var ship = RoomSys.instance.charger.ship;
+            if (ship.animtor.GetBool("isEjecting")) o.WriteLine("ship: ejecting");
+            var pass = cam.GetComponent<Passthough>();
+            if (pass.timer > 0 && pass.timer < pass.totalTime) o.WriteLine($"screen effect: distortion {pass._Material.GetFloat("_DistortFactor"):0.000}");
             var effects = BactMateCtrl.instance.effs.Where(e => e.activeSelf).Select(e => e.name);
             if (effects.Any()) o.WriteLine("effects: " + string.Join(", ", effects));
             var audio = AudioManager.Instance;
