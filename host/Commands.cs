@@ -73,7 +73,8 @@ namespace Host
             var choices = GameScene.Hover.Keys.Where(g => g != null && g.activeInHierarchy).ToList();
             if ((key == KeyCode.UpArrow || key == KeyCode.DownArrow) && choices.Count > 0)
             {
-                int i = choices.IndexOf(selected) + (key == KeyCode.UpArrow ? -1 : 1);
+                int i = choices.IndexOf(selected);
+                i = i < 0 ? (key == KeyCode.UpArrow ? 0 : choices.Count - 1) : i + (key == KeyCode.UpArrow ? -1 : 1);
                 selected = choices[Math.Clamp(i, 0, choices.Count - 1)];
                 GameScene.Hover[selected]();
             }

@@ -49,7 +49,9 @@ namespace Host
                 .Select(g => g.transform.parent.name);
             o.WriteLine("lit: " + string.Join(", ", lit));
             var held = player.itemRoot.childCount > 0 ? player.itemRoot.GetChild(0).gameObject.name.Replace("(Clone)", "") : "nothing";
-            o.WriteLine($"player: at {player.transform.position} {player.curState}, holding {held}");
+            o.WriteLine($"player: at {player.transform.position} facing {player.transform.rotation.eulerAngles.y:0}, {player.curState}, holding {held}");
+            var arrow = EngineLoop.Objects.FirstOrDefault(g => g.name == "DirectionArrow");
+            if (arrow != null && arrow.activeInHierarchy) o.WriteLine($"stick arrow: {arrow.transform.localEulerAngles.z:0}");
             var pc = RoomSys.instance.rooms[0].GetComponent<RoomA>().mainPC;
             if (pc.screenCanvas.activeInHierarchy) o.WriteLine("pc screen: " + pc.screenImg.sprite?.name);
             var ship = RoomSys.instance.charger.ship;
