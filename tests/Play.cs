@@ -30,11 +30,28 @@ namespace Tests
             return output.ToString();
         }
 
-        /// <summary>Welcome → home → play, with the intro dialogue read and closed.</summary>
+        /// <summary>Plays tests/plays/task1.txt up to taskN.txt from a new game; returns what the last one printed.</summary>
+        public static string Tasks(int last)
+        {
+            Commands.Start("game");
+            string printed = "";
+            for (int n = 1; n <= last; n++)
+                printed = Run(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "plays", "task" + n + ".txt")));
+            return printed;
+        }
+
+        /// <summary>Welcome → home → play, the intro dialogue and the first loop's (task point 1) read and closed.</summary>
         public static string IntoGame(params string[] lines)
         {
-            Start("game", "key A", "click 开始游戏", "wait 3", "click DigPanel", "wait 2", "click DigPanel");
+            Start("game", "key A", "click 开始游戏", "wait 3", "click DigPanel", "wait 2", "click DigPanel",
+                "wait 15", "click DigPanel", "wait 2", "click DigPanel");
             return Run(lines);
+        }
+
+        /// <summary>Waits until just after the room's next reset.</summary>
+        public static string UntilReset(Room room)
+        {
+            return Run(FormattableString.Invariant($"wait {room.loopGap - room.timer + 0.1f:0.00}"));
         }
     }
 }

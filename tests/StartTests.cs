@@ -8,14 +8,14 @@ namespace Tests
         [Fact]
         public void RoomLoopTimerResetsTheRoomThroughTheFrameLoop()
         {
-            Play.IntoGame("wait 5", "click DigPanel", "wait 2", "click DigPanel");
+            Play.IntoGame();
             var roomB = RoomSys.instance.rooms[1];
             float before = roomB.timer;
             Play.Run("wait 2");
             Assert.Equal(before + 2, roomB.timer, 1);
-            string log = Play.Run("wait 15");
+            string log = Play.UntilReset(roomB);
             Assert.Contains("B ResetByTimer", log);
-            Assert.True(roomB.timer < 2);
+            Assert.True(roomB.timer < 0.5f);
         }
 
         [Fact]
