@@ -17,14 +17,16 @@ namespace Host
     public class Commands
     {
         readonly TextWriter output;
-        readonly HashSet<Joystick> held = new HashSet<Joystick>();
-        GameObject selected;
+        static readonly HashSet<Joystick> held = new HashSet<Joystick>();
+        static GameObject selected;
 
         public Commands(TextWriter output) { this.output = output; }
 
         /// <summary>Builds scene 0 (the game) or, with "joystick", the joystick example scene.</summary>
         public static void Start(string scene)
         {
+            held.Clear();
+            selected = null;
             EngineLoop.SceneLoader = n => { if (scene == "joystick") JoystickScene.Build(); else GameScene.Build(); };
             EngineLoop.LoadScene(0);
             EngineLoop.Step();
