@@ -7,7 +7,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return EngineLoop.FrameTime; } }
-        public static float time { get; internal set; }
     }
 
     public enum KeyCode
@@ -22,7 +21,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool anyKeyDown { get { return keysDown.Count > 0; } }
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; internal set; }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }

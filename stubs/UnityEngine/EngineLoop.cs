@@ -78,7 +78,6 @@ namespace UnityEngine
         {
             frame++;
             time += FrameTime;
-            Time.time = (float)time;
             var live = behaviours.ToList();
             foreach (var mb in live)
                 if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
