@@ -100,7 +100,8 @@ namespace Host
             return false;
         }
 
-        static string LabelOf(Button b)
+        /// <summary>The button's own text, else its first child's; "" without one.</summary>
+        internal static string LabelOf(Button b)
         {
             var text = b.GetComponent<Text>();
             if (text == null && b.transform.childCount > 0) text = b.transform.GetChild(0).GetComponent<Text>();

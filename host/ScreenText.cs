@@ -37,7 +37,7 @@ namespace Host
             var buttons = EngineLoop.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null)
                 .Select(g => g.GetComponent<Button>())
                 .Where(b => !(b.transform.parent != null && b.transform.parent.name == "PECanvas(Clone)"))
-                .Select(b => "[" + Label(b) + (b.interactable ? "" : " (busy)") + "]");
+                .Select(b => "[" + (Commands.LabelOf(b) == "" ? b.name : Commands.LabelOf(b)) + (b.interactable ? "" : " (busy)") + "]");
             o.WriteLine("buttons: " + string.Join(" ", buttons));
             var rooms = RoomSys.instance.rooms.Select(r =>
                 r.name.Substring(4) + (r.uiTimer.enabled ? $" {r.uiTimer.fillAmount * 100:0}%" : " stopped"));
@@ -70,12 +70,6 @@ namespace Host
                 foreach (var g in lines.Skip(lines.Count - 3))
                     o.WriteLine((g.name.StartsWith("Err") ? "  error " : "  log   ") + g.GetComponent<Text>().text);
             }
-        }
-
-        static string Label(Button b)
-        {
-            var text = b.GetComponent<Text>() ?? (b.transform.childCount > 0 ? b.transform.GetChild(0).GetComponent<Text>() : null);
-            return text == null || text.text == "" ? b.name : text.text;
         }
     }
 }

@@ -18,14 +18,20 @@ namespace Tests
 
         public static string Run(params string[] lines)
         {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            try
+            return Capture(output =>
             {
                 var commands = new Commands(output);
                 foreach (var line in lines) commands.Execute(line);
-            }
+            });
+        }
+
+        /// <summary>What the action printed, the game's log lines included.</summary>
+        public static string Capture(Action<TextWriter> action)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { action(output); }
             finally { Console.SetOut(console); }
             return output.ToString();
         }

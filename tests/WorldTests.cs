@@ -28,7 +28,7 @@ namespace Tests
             Assert.Equal(2, RoomA.mainPC.tryPasswordNum);
             TaskSys.instance.SetByPoint(2);
             Assert.True(RoomA.mainPC.interactable && Rooms.rooms[1].GetComponent<RoomB>().batteryBox.interactable);
-            Assert.Contains("不存在的TaskPoint：9", Capture(() => TaskSys.instance.SetByPoint(9)));
+            Assert.Contains("不存在的TaskPoint：9", Play.Capture(_ => TaskSys.instance.SetByPoint(9)));
         }
 
         [Fact]
@@ -181,15 +181,6 @@ namespace Tests
                 "enter Door3", "click 开启", "wait 1", "exit Door3", "enter UnClearMatBox", "click 拿起", "exit UnClearMatBox", "enter Door3", "click 关闭");
             Assert.Equal(16, DigSys.instance.lastDigid);
             Assert.Equal(1, Rooms.doors[2].doorState);
-        }
-
-        static string Capture(System.Action action)
-        {
-            var output = new System.IO.StringWriter();
-            var console = System.Console.Out;
-            System.Console.SetOut(output);
-            try { action(); } finally { System.Console.SetOut(console); }
-            return output.ToString();
         }
     }
 }
