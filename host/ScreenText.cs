@@ -26,6 +26,8 @@ namespace Host
             o.WriteLine($"camera: at {cam.transform.position} fov {cam.fieldOfView:0}");
             var dig = DigSys.instance;
             if (dig.digPanel.activeInHierarchy) o.WriteLine("dialogue: " + dig.txt_dig.text);
+            if (ui.GameWnd.activeInHierarchy)
+                o.WriteLine("dialogue log: " + string.Join(" ", Enumerable.Range(1, ui.unitdigs.Length).Where(n => ui.unitdigs[n - 1].activeSelf)));
             var task = TaskSys.instance;
             if (task.taskInfoWnd.activeInHierarchy) o.WriteLine($"task: {task.taskText1.text} {task.taskText2.text}");
             var player = Player.instance;

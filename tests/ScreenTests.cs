@@ -52,7 +52,9 @@ namespace Tests
             Assert.False(first.WarnPanel.activeSelf);
             Play.Run("click 返回标题", "key Escape", "key Escape");
             Assert.False(first.WarnPanel.activeSelf);
-            Play.Run("click 返回标题", "click 确定", "wait 0.1");
+            string welcome = Play.Run("click 返回标题", "click 确定", "show");
+            Assert.Contains("sound: background 太空 (loop)", welcome);
+            Assert.DoesNotContain("dialogue", welcome);
             Assert.NotSame(first, UISys.instance);
             Assert.True(first == null);
             Assert.Equal("Wel", UISys.instance.cur);
@@ -79,6 +81,7 @@ namespace Tests
             Play.Run("wait 15", "click DigPanel", "wait 2", "click DigPanel");
             Assert.True(TaskSys.instance.taskInfoWnd.activeSelf);
             Assert.Equal("检测循环解除器", TaskSys.instance.taskText1.text);
+            Assert.Contains("dialogue log: 1 2\n", Play.Run("show"));
         }
 
         [Fact]

@@ -79,8 +79,7 @@ namespace UnityEngine
             frame++;
             time += FrameTime;
             var live = behaviours.ToList();
-            foreach (var mb in live)
-                if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
+            StartNew(live);
             foreach (var go in objects.ToList())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
@@ -104,7 +103,14 @@ namespace UnityEngine
                     if (mb.isActiveAndEnabled) Send(mb, "OnRenderImage", Camera.frameSource, Camera.frameTarget);
             foreach (var obj in destroyQueue.ToList()) DestroyNow(obj);
             destroyQueue.Clear();
-            if (sceneToLoad is int n) { sceneToLoad = null; LoadScene(n); }
+            if (sceneToLoad is int n) { sceneToLoad = null; LoadScene(n); StartNew(behaviours.ToList()); }
+        }
+
+        /// <summary>Start for every woken, enabled behaviour that has not started yet.</summary>
+        static void StartNew(List<MonoBehaviour> live)
+        {
+            foreach (var mb in live)
+                if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
         }
 
         /// <summary>Awake for every behaviour under go that is now active and has not woken yet.</summary>
