@@ -186,6 +186,7 @@ public class Charger : MonoBehaviour,IDevice
                 else
                 {
                     SetBoxUp();
+                    isEBExist = true;
                     interactable = true;
                 }
                 startLight.SetActive(true);

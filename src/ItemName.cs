@@ -12,6 +12,8 @@ public class ItemName : MonoBehaviour
     private GameObject mytxt;
 
     private Transform root;
+    private Coroutine fadeIn;
+    private Coroutine fadeOut;
 
     void Start()
     {
@@ -27,18 +29,21 @@ public class ItemName : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        StartCoroutine(FadeIn());
+        fadeIn = StartCoroutine(FadeIn());
 
     }
 
     private void OnTriggerExit(Collider other)
     {
-        StartCoroutine(FadeOut());
+        fadeOut = StartCoroutine(FadeOut());
     }
 
     IEnumerator FadeIn()
     {
-        StopCoroutine(FadeOut());
+        if (fadeOut != null)
+        {
+            StopCoroutine(fadeOut);
+        }
         for (int i = 0; i < 10; ++i)
         {
             mytxt.GetComponent<CanvasGroup>().alpha += 0.1f;
@@ -56,7 +61,10 @@ public class ItemName : MonoBehaviour
 
     IEnumerator FadeOut()
     {
-        StopCoroutine(FadeIn());
+        if (fadeIn != null)
+        {
+            StopCoroutine(fadeIn);
+        }
         for (int i = 0; i < 10; ++i)
         {
             mytxt.GetComponent<CanvasGroup>().alpha -= 0.1f;

@@ -25,6 +25,7 @@ public class Passthough : PostEffectsBase
 
     public float timer;
     public AnimationCurve curve;
+    private Coroutine passthough;
 
     private void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
@@ -46,9 +47,13 @@ public class Passthough : PostEffectsBase
     [ContextMenu("Play")]
     public void StartPassThough()
     {
-        // timer is a shared field, so calling this again restarts the progress.
+        // Calling this again stops the running effect and restarts the progress.
         timer = 0;
-        StartCoroutine(UpdatePassthough());
+        if (passthough != null)
+        {
+            StopCoroutine(passthough);
+        }
+        passthough = StartCoroutine(UpdatePassthough());
     }
 
     IEnumerator UpdatePassthough()

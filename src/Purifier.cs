@@ -91,7 +91,7 @@ public class Purifier : MonoBehaviour, IDevice
         if (collider.CompareTag("Player")&& interactable)
         {
             //如果角色持有燃料棒未装载
-            if (Player.instance.holdItem || unclearMatNum == 0)
+            if ((Player.instance.holdItem || unclearMatNum == 0) && unclearMatNum < 3)
             {
                 InitiaCanvas();
                 canvas.SetActive(true);

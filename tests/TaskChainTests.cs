@@ -88,6 +88,32 @@ namespace Tests
         }
 
         [Fact]
+        public void RoomBResetsBringBackTheChargerAndTheHeldEnergyBox()
+        {
+            Play.Tasks(5);
+            var charger = RoomSys.instance.charger;
+            Play.Run("exit Purifier");
+            Play.UntilReset(RoomSys.instance.rooms[4]);
+            // Door 1 opens before door 4, so room E's reset opens it again; reopened holding the box, room B
+            // saves the box taken and the player holding it, and each of its resets closes door 1.
+            Play.Run("enter Door1", "click 开启", "wait 1", "exit Door1",
+                "enter Door4", "click 开启", "wait 1", "click DigPanel", "wait 2", "click DigPanel", "exit Door4",
+                "enter Purifier", "click 开始传输", "exit Purifier", "wait 5.5", "enter Charger", "click 拿起核能箱", "exit Charger",
+                "enter Door1", "click 关闭", "wait 1.5", "click 开启", "wait 1", "exit Door1", "wait 11",
+                "enter Door1", "click 开启", "wait 1", "exit Door1", "wait 12", "wait 2", "click DigPanel");
+            Assert.Equal(4, charger.cState);
+            Play.Run("wait 8");
+            Assert.Equal(3, charger.cState);
+            Assert.False(charger.isEBReady);
+            Assert.True(charger.aniBox.GetCurrentAnimatorStateInfo(0).IsName("EnergyBoxDown"));
+            // Room E's reset takes the box; door 4 reopened saves the charger idle into room B, whose reset
+            // hands the box back.
+            Play.Run("wait 12", "wait 2", "click DigPanel", "wait 19", "enter Door4", "click 开启", "wait 1", "exit Door4", "wait 8");
+            Assert.Equal(1, Player.instance.s6_EnergyBoxNum);
+            Assert.Contains("[开始传输]", Play.Run("enter Purifier", "show"));
+        }
+
+        [Fact]
         public void PickUpAndInstallRefusals()
         {
             Play.Tasks(1);

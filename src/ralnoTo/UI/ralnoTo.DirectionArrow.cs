@@ -43,6 +43,7 @@ namespace ralnoTo.UI
         private void OnDestroy()
         {
             joystick.OnValueChanged.RemoveListener(UpdateDirectionArrow);
+            joystick.OnPointerUp.RemoveListener(OnPointerUp);
         }
 
         /// <summary>
