@@ -371,7 +371,6 @@ public class Charger : MonoBehaviour,IDevice
 
         ef_EnergyTransfer.gameObject.SetActive(false);
         ef_EnergyTransfer.Stop();
-        AnimatorStateInfo currentState = aniPipe.GetCurrentAnimatorStateInfo(0);
     }
     #endregion
 

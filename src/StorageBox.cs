@@ -128,8 +128,7 @@ public class StorageBox : MonoBehaviour, IDevice
             Player.instance.canMove = true;
         }
 
-        string tmp = "（" + Player.instance.s1_num + "/3）";
-        TaskSys.instance.SetTaskText2(tmp);
+        TaskSys.instance.SetTaskText2("（" + Player.instance.s1_num + "/3）");
     }
 
     public string PlayerRespondStr()
