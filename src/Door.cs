@@ -177,10 +177,10 @@ public class Door : MonoBehaviour
         if (doorId == 3)
         {
             // 如果未连接则尝试连接
-            RoomE room = (RoomE)RoomSys.instance.rooms[4];
-            if (!room.charger.isPipeConnect)
+            RoomE roomE = (RoomE)RoomSys.instance.rooms[4];
+            if (!roomE.charger.isPipeConnect)
             {
-                room.charger.AniPipeUp();
+                roomE.charger.AniPipeUp();
             }
         }
 

@@ -130,9 +130,9 @@ public class Room : MonoBehaviour
     }
     public void ShowEffectArea(GameObject ef)
     {
-        var startColor = ef.GetComponent<ParticleSystem>();
+        var efSource = ef.GetComponent<ParticleSystem>();
         var tmpef = Instantiate(ef_effectArea, transform).GetComponent<ParticleSystem>();
-        tmpef.startColor = startColor.startColor;
+        tmpef.startColor = efSource.startColor;
         BactMateCtrl.instance.StartBackEF(roomId + 1);
     }
 }

@@ -107,13 +107,13 @@ public class RoomA : Room
      * 5.Purifier中没有”未提纯物“
     */
     public bool S52_CanCloseDoor() {
-        var rooma = (RoomB)RoomSys.instance.rooms[1];
+        var roomb = (RoomB)RoomSys.instance.rooms[1];
         var roomd = (RoomD)RoomSys.instance.rooms[3];
         if ((TaskSys.instance.curTask == 52 &&
             RoomSys.instance.doors[0].isOpen && !roomd.umbox.isExist && Player.instance.s5_unclearMatNum == 1 &&
-            (rooma.savePlayer.s5_unclearMatNum == 0 && rooma.saveRoomA.unclearMatInPurifier == 0))
+            (roomb.savePlayer.s5_unclearMatNum == 0 && roomb.saveRoomA.unclearMatInPurifier == 0))
             ||
-            (Player.instance.s5_unclearMatNum == 0 && rooma.savePlayer.s5_unclearMatNum == 0 && rooma.saveRoomA.unclearMatInPurifier == 0 &&
+            (Player.instance.s5_unclearMatNum == 0 && roomb.savePlayer.s5_unclearMatNum == 0 && roomb.saveRoomA.unclearMatInPurifier == 0 &&
             purifier.unclearMatNum ==1)) {
             RoomSys.instance.doors[0].btn.gameObject.SetActive(false);
             Debug.Log("现在不能关D门");

@@ -41,9 +41,9 @@ public class UnClearMatBox : MonoBehaviour, IDevice
         isExist = true;
         unclearMatGo.SetActive(true);
         btnOpen.onClick.RemoveAllListeners();
-        btnOpen.onClick.AddListener(PickUpBattery);
+        btnOpen.onClick.AddListener(PickUpUnclearMat);
         btnOpen2.onClick.RemoveAllListeners();
-        btnOpen2.onClick.AddListener(PickUpBattery);
+        btnOpen2.onClick.AddListener(PickUpUnclearMat);
     }
 
     private void InitiaCanvas()
@@ -88,7 +88,7 @@ public class UnClearMatBox : MonoBehaviour, IDevice
         }
     }
 
-    private void PickUpBattery()
+    private void PickUpUnclearMat()
     {
         //判断是否能拿
         if (Player.instance.holdItem)
@@ -115,12 +115,12 @@ public class UnClearMatBox : MonoBehaviour, IDevice
         btnText2.text = "放下";
         unclearMatGo.SetActive(false);
         btnOpen.onClick.RemoveAllListeners();
-        btnOpen.onClick.AddListener(PutDownBattery);
+        btnOpen.onClick.AddListener(PutDownUnclearMat);
         btnOpen2.onClick.RemoveAllListeners();
-        btnOpen2.onClick.AddListener(PutDownBattery);
+        btnOpen2.onClick.AddListener(PutDownUnclearMat);
     }
 
-    private void PutDownBattery()
+    private void PutDownUnclearMat()
     {
         isExist = true;
         Player.instance.DelItemUnclearMat();
@@ -129,9 +129,9 @@ public class UnClearMatBox : MonoBehaviour, IDevice
         btnText2.text = "拿起";
         unclearMatGo.SetActive(true);
         btnOpen.onClick.RemoveAllListeners();
-        btnOpen.onClick.AddListener(PickUpBattery);
+        btnOpen.onClick.AddListener(PickUpUnclearMat);
         btnOpen2.onClick.RemoveAllListeners();
-        btnOpen2.onClick.AddListener(PickUpBattery);
+        btnOpen2.onClick.AddListener(PickUpUnclearMat);
     }
     public void ResetDevice(bool _isExist)
     {
@@ -152,9 +152,9 @@ public class UnClearMatBox : MonoBehaviour, IDevice
                 btnText2.text = "放下";
                 unclearMatGo.SetActive(false);
                 btnOpen.onClick.RemoveAllListeners();
-                btnOpen.onClick.AddListener(PutDownBattery);
+                btnOpen.onClick.AddListener(PutDownUnclearMat);
                 btnOpen2.onClick.RemoveAllListeners();
-                btnOpen2.onClick.AddListener(PutDownBattery);
+                btnOpen2.onClick.AddListener(PutDownUnclearMat);
             }
         }
 
