@@ -8,7 +8,7 @@ using static Host.Build;
 
 namespace Host
 {
-    /// <summary>Scene values: plain numbers chosen so every job can be played through.</summary>
+    /// <summary>Scene values: plain numbers chosen so the whole game can be played through.</summary>
     static class SceneValues
     {
         public static readonly float[] RoomLoopGap = { 30, 20, 20, 20, 40 }; // rooms A-E; A starts at 16 (RoomA.Awake)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1–4 and 15–21: screens, menu, dialogue, camera, labels, debug window, Tmp, joystick scene, sound, screen effect.</summary>
+    /// <summary>Screens, menu, dialogue, camera, labels, debug window, Tmp, joystick scene, sound, screen effect.</summary>
     public class ScreenTests
     {
         static GameObject Find(string name) { return EngineLoop.Objects.First(g => g.name == name); }

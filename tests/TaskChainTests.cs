@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 9–14: each task played from where the one before leaves the game.</summary>
+    /// <summary>Each task played from where the one before leaves the game.</summary>
     public class TaskChainTests
     {
         static RoomA RoomA { get { return (RoomA)RoomSys.instance.rooms[0]; } }

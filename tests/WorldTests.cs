@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 5–8: task points, the player, room loops and doors, with the rules they rest on.</summary>
+    /// <summary>Task points, the player, room loops and doors, with the rules they rest on.</summary>
     public class WorldTests
     {
         static RoomSys Rooms { get { return RoomSys.instance; } }
